@@ -135,6 +135,13 @@ namespace FBGFX
         [DllImport("fbgfx.dll", EntryPoint = "RotoZoom32_")]
         public static extern unsafe void RotoZoom32(IMAGE* target, IMAGE* source, int x, int y, float angle, float zoomX, float zoomY, uint transColor = 0xFFFF00FF);
 
+        /// <summary>
+        /// Scales the source to width x height, centred on x,y. Pixels of the transparent colour
+        /// are skipped.
+        /// </summary>
+        [DllImport("fbgfx.dll", EntryPoint = "ScalePut32_")]
+        public static extern unsafe void ScalePut32(IMAGE* target, IMAGE* source, int x, int y, int width, int height, uint transColor = 0xFFFF00FF);
+
         [DllImport("fbgfx.dll", EntryPoint = "RotoZoomAlpha")]
         public static extern unsafe void RotoZoomA(IMAGE* dest, IMAGE* src, int x, int y, float angle, float scaleX, float scaleY);
 
@@ -256,6 +263,10 @@ namespace FBGFX
         public static unsafe void RotoZoom32(IMAGE* source, int x, int y, double angle, double zoom, uint transColor = 0xFFFF00FF)
         {
             RotoZoom32(DRAW_TO_SCREEN, source, x, y, (float)angle, (float)zoom, (float)zoom, transColor);
+        }
+        public static unsafe void ScalePut32(IMAGE* source, int x, int y, int width, int height, uint transColor = 0xFFFF00FF)
+        {
+            ScalePut32(DRAW_TO_SCREEN, source, x, y, width, height, transColor);
         }
         public static unsafe void RotoZoomA(IMAGE* source, int x, int y, double angle, double scaleX, double scaleY)
         {

@@ -4,8 +4,6 @@ using FBGFX;
 using WinAPI;
 using System.Windows.Forms;
 using System.Threading;
-using SelfServe.JSON;
-using SelfServe.CSV;
 using Newtonsoft.Json;
 
 namespace FBGFXDemo
@@ -120,7 +118,7 @@ namespace FBGFXDemo
         static void SelectConvo(GameButton btn)
         {
             #region play sound
-            player.SoundLocation = @"res\sfx\Mouse_Click.wav";
+            player.SoundLocation = @"res/sfx/Mouse_Click.wav";
             player.LoadAsync();
             #endregion
 
@@ -140,7 +138,7 @@ namespace FBGFXDemo
         static void SelectPrompt(GameButton btn)
         {
             #region play sound
-            player.SoundLocation = @"res\sfx\Keyboard_Typing.wav";
+            player.SoundLocation = @"res/sfx/Keyboard_Typing.wav";
             player.LoadAsync();
             #endregion
 
@@ -211,7 +209,7 @@ namespace FBGFXDemo
         static void SwitchWindow(GameButton btn)
         {
             #region play sound
-            player.SoundLocation = @"res\sfx\Mouse_Click.wav";
+            player.SoundLocation = @"res/sfx/Mouse_Click.wav";
             player.LoadAsync();
             #endregion
 
@@ -432,7 +430,7 @@ namespace FBGFXDemo
                     if (iDayRestartCounter == 128)
                     {
                         #region play sound
-                        player.SoundLocation = @"res\sfx\Yawn.wav";
+                        player.SoundLocation = @"res/sfx/Yawn.wav";
                         player.LoadAsync();
                         #endregion
                     }
@@ -457,7 +455,7 @@ namespace FBGFXDemo
                     WindowControls.setActiveWindow(wndMain);
 
                     #region play sound
-                    player.SoundLocation = @"res\sfx\System_Starting.wav";
+                    player.SoundLocation = @"res/sfx/System_Starting.wav";
                     player.LoadAsync();
                     #endregion
                 }
