@@ -17,7 +17,7 @@ namespace FBGFXDemo
         public int requiredLevel;
 
         /// <summary>
-        /// Added to the friend's level when the reply is listed.
+        /// Added to the friend's level when the reply is picked.
         /// </summary>
         public int repIncrease;
         #endregion

@@ -162,6 +162,9 @@ namespace FBGFXDemo
                     break;
             }
 
+            //the picked reply earns its reputation
+            users[iActiveUser].level += users[iActiveUser].curNode.repIncrease;
+
             //check to see if enough messages can be added to the front of the queue
             int iCounter = (qsMsgHistory[iActiveUser].Count) + 1 + 1 - lblMessageLines.Length; //one +1 for the user's reply, one for the response
             for (id = iCounter; id > 0; id--)
@@ -273,9 +276,6 @@ namespace FBGFXDemo
                 {
                     btnMessages[i].caption = children[i].key;
                     wndMain.addControl(btnMessages[i]);
-                    // Reputation is added whenever a reachable child is listed, not when it is
-                    // picked. Every call that shows the same child adds its repIncrease again.
-                    users[iActiveUser].level += children[i].repIncrease;
                 }
                 else
                 {

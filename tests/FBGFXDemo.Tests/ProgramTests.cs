@@ -110,6 +110,14 @@ namespace FBGFXDemo.Tests
             Assert.Equal(new[] { sRoxy + ": Hey, you ready for the test tomorrow?", "You: Not really", sRoxy + ": Want to study togather?" }, lines());
             Assert.Equal(new[] { "Sure give me a question", "Nah, I'm fine" }, replies());
 
+            // the first friend's level grows when "((x^(e+1))/(e+1))+C" is picked, not when it is listed
+            click("btnMessages", 0);
+            click("btnMessages", 0);
+            click("btnUsers", 0);
+            Assert.Equal(0, get<Person[]>("users")[0].level);
+            click("btnMessages", 2);
+            Assert.Equal(1, get<Person[]>("users")[0].level);
+
             // five replies deep in Tim's conversation, once Johnny's level allows the fourth
             get<Person[]>("users")[1].level = 1;
             click("btnUsers", 2);
@@ -125,11 +133,8 @@ namespace FBGFXDemo.Tests
         [Fact]
         public void logoutResetsTheConversationsAndFadesBackKeepingLevels()
         {
-            // the replies listed under "y=4x" earn the first friend a level
-            foreach (int i in new[] { 0, 0, 0 })
-                click("btnMessages", i);
-            click("btnUsers", 1);
-            Assert.Equal(1, get<Person[]>("users")[0].level);
+            get<Person[]>("users")[0].level = 1;
+            click("btnMessages", 0);
 
             click(get<GameButton>("btnLogout"));
             Assert.Equal("Conversation with: " + sRoxy, title());
