@@ -123,9 +123,8 @@ namespace FBGFXDemo
             #endregion
 
             iActiveUser = 0;
-            // Bounded by btnMessages.Length; this relies on btnUsers and btnMessages both having 3
-            // entries. An unknown button leaves iActiveUser at 3.
-            while (iActiveUser < btnMessages.Length && btnUsers[iActiveUser] != btn)
+            // An unknown button leaves iActiveUser at btnUsers.Length.
+            while (iActiveUser < btnUsers.Length && btnUsers[iActiveUser] != btn)
                 iActiveUser++;
 
             loadMessages();
@@ -637,8 +636,8 @@ namespace FBGFXDemo
             initalize();
             #endregion
 
-            // Despite the name, this is in seconds: 1/60 s per logic tick.
-            double msPerTick = 1.0 / 60;
+            // 1/60 s per logic tick
+            double secPerTick = 1.0 / 60;
             double nextTick = timer();
 
             double lastFrame = 0;
@@ -662,7 +661,7 @@ namespace FBGFXDemo
                 FBGFX.fbgfx.MouseInfo mouseinfo;
                 // Fixed 60 Hz logic, with at most 5 catch-up ticks per rendered frame so a slow
                 // frame cannot stall rendering.
-                for (loops = 0; Program.timer() - nextTick > msPerTick && loops < 5; loops++)
+                for (loops = 0; Program.timer() - nextTick > secPerTick && loops < 5; loops++)
                 {
                     fbgfx.GetMouse(out mouseinfo);
                     WindowControls.CheckControls(mouseinfo);
@@ -670,7 +669,7 @@ namespace FBGFXDemo
                     CheckKeyStates();
 
                     runGameTick();
-                    nextTick += msPerTick;
+                    nextTick += secPerTick;
                 }
                 #endregion
 
@@ -754,7 +753,7 @@ namespace FBGFXDemo
 
         enum TIMER_TYPES { NONE, NORMAL, HIGHRES };
         static TIMER_TYPES TimerType = TIMER_TYPES.NONE;
-        static double TimerFrequency;
+        static double TimerPeriod;
 
         /// <summary>
         /// Gets the current time in seconds.
@@ -769,8 +768,8 @@ namespace FBGFXDemo
             {
                 if (Win32.QueryPerformanceFrequency(out iPerformanceTimeStamp))
                 {
-                    // Stored as seconds per count so a counter value times this gives seconds.
-                    TimerFrequency = 1.0 / iPerformanceTimeStamp;
+                    // Seconds per count, so a counter value times this gives seconds.
+                    TimerPeriod = 1.0 / iPerformanceTimeStamp;
                     TimerType = TIMER_TYPES.HIGHRES;
                 }
                 else
@@ -786,7 +785,7 @@ namespace FBGFXDemo
             else
             {
                 Win32.QueryPerformanceCounter(out iPerformanceTimeStamp);
-                return (double)iPerformanceTimeStamp * TimerFrequency;
+                return (double)iPerformanceTimeStamp * TimerPeriod;
             }
         }
     }
