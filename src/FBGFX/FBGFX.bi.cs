@@ -172,10 +172,9 @@ namespace FBGFX
         {
             // The native call returns a pointer to an ANSI string. The pointer is read but never
             // freed here, so the buffer it points to stays owned by the native side.
-            IntPtr inkeyPtr = InKey_();
             // Returns null when the pointer is zero. When no key is waiting, callers should expect
             // either null or an empty string.
-            return Marshal.PtrToStringAnsi(inkeyPtr);
+            return Marshal.PtrToStringAnsi(InKey_());
         }
 
         // Optionals - the DLL doesn't have overloads, so they are included here.

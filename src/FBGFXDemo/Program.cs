@@ -232,19 +232,17 @@ namespace FBGFXDemo
             {
                 // The required person is matched by reference against users[0] to users[2]. A
                 // person who is not one of those three never passes.
-                Person c = node.personRequired;
-                int i = node.requiredLevel;
-                if (c == users[0])
+                if (node.personRequired == users[0])
                 {
-                    if (users[0].level >= i) return true;
+                    if (users[0].level >= node.requiredLevel) return true;
                 }
-                else if (c == users[1])
+                else if (node.personRequired == users[1])
                 {
-                    if (users[1].level >= i) return true;
+                    if (users[1].level >= node.requiredLevel) return true;
                 }
-                else if (c == users[2])
+                else if (node.personRequired == users[2])
                 {
-                    if (users[2].level >= i) return true;
+                    if (users[2].level >= node.requiredLevel) return true;
                 }
 
                 return false;
@@ -493,10 +491,10 @@ namespace FBGFXDemo
             // held key from flipping it every tick.
             if (Program.Multikey(Keys.Menu))
             {
-                if (Program.Multikey(Keys.F) && iAltKeyCoolDown[(int)'f'] <= 0)
+                if (Program.Multikey(Keys.F) && iAltKeyCoolDown['f'] <= 0)
                 {
                     bShowFrameRate = !bShowFrameRate;
-                    iAltKeyCoolDown[(int)'f'] = 20;
+                    iAltKeyCoolDown['f'] = 20;
                 }
             }
 
@@ -736,8 +734,7 @@ namespace FBGFXDemo
         /// <returns>if the key is held down</returns>
         public unsafe static bool Multikey(Keys KeyCode)
         {
-            bool cApplicationIsActivated = (Win32.GetForegroundWindow() == fbgfx.GetWindowHandle());
-            if (cApplicationIsActivated)
+            if (Win32.GetForegroundWindow() == fbgfx.GetWindowHandle())
             {
                 // The high bit means the key is down right now.
                 if ((Win32.GetAsyncKeyState(KeyCode) & 0b1000000000000000) != 0)
@@ -780,12 +777,12 @@ namespace FBGFXDemo
             if (TimerType == TIMER_TYPES.NORMAL)
             {
                 // GetTickCount is in milliseconds; 0.001 turns it into seconds.
-                return (double)Win32.GetTickCount() * 0.001;
+                return Win32.GetTickCount() * 0.001;
             }
             else
             {
                 Win32.QueryPerformanceCounter(out iPerformanceTimeStamp);
-                return (double)iPerformanceTimeStamp * TimerPeriod;
+                return iPerformanceTimeStamp * TimerPeriod;
             }
         }
     }
