@@ -330,7 +330,7 @@ namespace FBGFXDemo
         static void createUserInfoWindow()
         {
             // Placed at the same spot as btnInfo, so "X" sits where "?" was and toggles back.
-            btnClose = new GameButton(85 * 8f, 7 * 6f, 6f * 8, 6f * 6, "X", SwitchWindow);
+            btnClose = new GameButton(85 * CELLS_X, 7 * CELLS_Y, 6 * CELLS_X, 6 * CELLS_Y, "X", SwitchWindow);
             wndUserInfo.addControl(btnClose);
         }
 
@@ -340,15 +340,15 @@ namespace FBGFXDemo
         static void createMainWindow()
         {
             //top labels
-            lblUserNames = new Label(1 * 80f, 7 * 6f, 16 * 8f, 6f * 6, "Friends:", fntTitle);
+            lblUserNames = new Label(10 * CELLS_X, 7 * CELLS_Y, 16 * CELLS_X, 6 * CELLS_Y, "Friends:", fntTitle);
             wndMain.addControl(lblUserNames);
-            lblConvoTitle = new Label(27 * 8f, 7 * 6f, 57 * 8, 6f * 6, "Conversation with: Roxysurfergurl9266", fntTitle);
+            lblConvoTitle = new Label(27 * CELLS_X, 7 * CELLS_Y, 57 * CELLS_X, 6 * CELLS_Y, "Conversation with: Roxysurfergurl9266", fntTitle);
             wndMain.addControl(lblConvoTitle);
 
             //top buttons
-            btnInfo = new GameButton(85 * 8f, 7 * 6f, 6f * 8, 6f * 6, "?", SwitchWindow);
+            btnInfo = new GameButton(85 * CELLS_X, 7 * CELLS_Y, 6 * CELLS_X, 6 * CELLS_Y, "?", SwitchWindow);
             wndMain.addControl(btnInfo);
-            btnLogout = new GameButton(1 * 80f, 89 * 6f, 16 * 8f, 6f * 6.5f, "Logout", LogOut);
+            btnLogout = new GameButton(10 * CELLS_X, 89 * CELLS_Y, 16 * CELLS_X, 6.5f * CELLS_Y, "Logout", LogOut);
             wndMain.addControl(btnLogout);
 
             #region Pannels
@@ -356,7 +356,7 @@ namespace FBGFXDemo
             int iSelectY = 14;
             for (int i = 0; i < btnUsers.Length; i++)
             {
-                btnUsers[i] = new GameButton(1 * 80f, iSelectY * 6f, 16f * 8, 6f * 6, users[i].name, SelectConvo);
+                btnUsers[i] = new GameButton(10 * CELLS_X, iSelectY * CELLS_Y, 16 * CELLS_X, 6 * CELLS_Y, users[i].name, SelectConvo);
                 wndMain.addControl(btnUsers[i]);
 
                 iSelectY += 6;
@@ -365,7 +365,7 @@ namespace FBGFXDemo
             iSelectY = 75;
             for (int i = 0; i < btnMessages.Length; i++)
             { 
-                btnMessages[i] = new GameButton(27 * 8f, iSelectY * 6f, 75f * 8, 6.5f * 6, "Is this the correct option to select?", SelectPrompt);
+                btnMessages[i] = new GameButton(27 * CELLS_X, iSelectY * CELLS_Y, 75 * CELLS_X, 6.5f * CELLS_Y, "Is this the correct option to select?", SelectPrompt);
                 wndMain.addControl(btnMessages[i]);
 
                 iSelectY += 7;
@@ -381,7 +381,7 @@ namespace FBGFXDemo
             iSelectY = 14;
             for (int i = 0; i < lblMessageLines.Length; i++)
             {
-                lblMessageLines[i] = new Label(27 * 8f, iSelectY * 6f, 75 * 8, 6f * 6, "Line " + i, fntMessages);
+                lblMessageLines[i] = new Label(27 * CELLS_X, iSelectY * CELLS_Y, 75 * CELLS_X, 6 * CELLS_Y, "Line " + i, fntMessages);
                 lblMessageLines[i].style = s;
                 wndMain.addControl(lblMessageLines[i]);
 
@@ -498,9 +498,8 @@ namespace FBGFXDemo
                 }
             }
 
-            // Counts every cooldown down by one per tick. The bound 255 keeps indices inside
-            // iAltKeyCoolDown, which has 255 entries.
-            for (int i = 0; i < 255; i++)
+            // Counts every cooldown down by one per tick.
+            for (int i = 0; i < iAltKeyCoolDown.Length; i++)
             {
                 if (iAltKeyCoolDown[i] > 0)
                     iAltKeyCoolDown[i]--;
