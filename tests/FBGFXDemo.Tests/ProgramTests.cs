@@ -9,8 +9,8 @@ using Xunit;
 namespace FBGFXDemo.Tests
 {
     /// <summary>
-    /// One test a job of shared/JOBS.md, through Program's own initalize and the controls it
-    /// creates, clicked the way Main hands them the mouse.
+    /// One test for each thing the game offers, through Program's own initalize and the
+    /// controls it creates, clicked the way Main hands them the mouse.
     /// </summary>
     public class ProgramTests
     {
